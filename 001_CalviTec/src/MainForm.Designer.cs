@@ -30,7 +30,6 @@ namespace CalviTec {
 			// 
 			// serialPort1
 			// 
-			this.serialPort1.DiscardNull = true;
 			this.serialPort1.PortName = "COM4";
 			// 
 			// messageControl

@@ -6,9 +6,6 @@ namespace CalviTec.Devices.Xbee
 	using System.Windows.Forms;
 	using System.IO;
 	using System.Text.RegularExpressions;
-	using CalviTec.ControlBase;
-	using CalviTec.DataBase;
-	using CalviTec.TCPServerControl;
 	public class ControlDevice : ControlBase
 	{
 		private const int ANALOG_LENGTH = 4;
@@ -68,7 +65,7 @@ namespace CalviTec.Devices.Xbee
 			InitArray();
 			InitState(device);
 			serverControl = server;
-			serverControl.AddReadHandler(new CalviTec.TCPServerControl.ServerEventHandler(OnServerReadEvent));
+			serverControl.AddReadHandler(new ServerEventHandler(OnServerReadEvent));
 			addressMode = mode;
 			serialNumber = device.SerialNumber;
 			networkAddress = device.NetworkAddress;

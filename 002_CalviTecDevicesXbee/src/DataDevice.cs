@@ -1,5 +1,4 @@
 using System;
-using CalviTec.SerialPortControl;
 
 namespace CalviTec.Devices.Xbee {
 	public class DataDevice {
