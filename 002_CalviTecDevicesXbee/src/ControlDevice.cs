@@ -16,7 +16,7 @@ namespace CalviTec.Devices.Xbee
 		private NumericUpDown[] numericAnalogs = null;
 		private NumericUpDown[] numericAnalogTs = null;
 		private long serialNumber;
-		private long networkAddress;
+		private short networkAddress;
 		private ControlPanel.AddressModes addressMode;
 		private bool updateStateFlag;
 		public XbeeEventHandler xbeeEventHandler;
@@ -303,9 +303,9 @@ namespace CalviTec.Devices.Xbee
 		}
 		public bool CheckAddress(string address)
 		{
-			// The argument is used as the regex pattern and this panel's address as the input, so
-			// a partial match also counts. With address "13A2", an incoming "3A" matches.
-			Match match = Regex.Match(this.address,address, RegexOptions.IgnoreCase);
+			// The argument must match this panel's whole address, ignoring case. With address
+			// "13A2", an incoming "3A" does not match.
+			Match match = Regex.Match(this.address,"^" + Regex.Escape(address) + "$", RegexOptions.IgnoreCase);
 			if(match.Success)
 			{
 				return true;

@@ -321,11 +321,10 @@ namespace CalviTec.Devices.Xbee
 				foreach( ControlDevice eachControl in controlHolder.Values ) {
 					if( control.CheckAddress( eachControl.Address ) ) {
 						// 登録済み機器はアクティブにする
-						int index = Controls.IndexOf( eachControl );
-						// Controls.IndexOf looks in this panel's own children, while device
-						// controls are added to flowLayoutPanelDevice, so this index comes from
-						// the panel's own Controls list.
-						Controls[index].Enabled = true;
+						// Device controls are added to flowLayoutPanelDevice, so they are looked
+						// up there.
+						int index = flowLayoutPanelDevice.Controls.IndexOf( eachControl );
+						flowLayoutPanelDevice.Controls[index].Enabled = true;
 						Refresh();
 						// 登録終了
 						duplicationFlag = true;

@@ -105,9 +105,21 @@ namespace CalviTec.Devices.Xbee {
 			DataServer result = null;
 
 			try {
-				// An empty or null array throws and yields null.
+				// An empty or null array, or missing or non-numeric fields, throw and yield null.
 				if (args[0] != DataBase.Header)
 					return null;
+				// The inverse of ToArray.
+				switch (args[1]) {
+					case "Attach":
+					case "Dettach":
+						result = new DataServer(args[1], args[2]);
+						break;
+					case "In":
+						result = new DataServer(args[1], args[2], args[3], int.Parse(args[4]), int.Parse(args[5]));
+						break;
+					default:
+						break;
+				}
 			}
 			catch (Exception) {
 				return null;
