@@ -153,7 +153,7 @@ namespace CalviTec.Tests {
 			using (Form host = new Form()) {
 				host.Controls.Add(Build("0013A20040000050", "150", "A0=10"));
 				host.Show();
-				Find<NumericUpDown>(host, "numericUpDownAnalogT1").Value = 77;
+				Find<NumericUpDown>(host, "numericUpDownAnalogThreshold1").Value = 77;
 			}
 			using (MainForm before = new MainForm()) {
 				before.Show();
@@ -165,7 +165,7 @@ namespace CalviTec.Tests {
 			using (Form host = new Form()) {
 				host.Controls.Add(Build("0013A20040000050", "150", "A0=10"));
 				host.Show();
-				Assert.AreEqual(77, Find<NumericUpDown>(host, "numericUpDownAnalogT1").Value);
+				Assert.AreEqual(77, Find<NumericUpDown>(host, "numericUpDownAnalogThreshold1").Value);
 			}
 			using (MainForm after = new MainForm()) {
 				after.Show();

@@ -14,7 +14,7 @@ namespace CalviTec.Devices.Xbee
 		private CheckBox[] checkBoxAnalogs = null;
 		private CheckBox[] checkBoxDigitals = null;
 		private NumericUpDown[] numericAnalogs = null;
-		private NumericUpDown[] numericAnalogTs = null;
+		private NumericUpDown[] numericAnalogThresholds = null;
 		private long serialNumber;
 		private short networkAddress;
 		private ControlPanel.AddressModes addressMode;
@@ -34,10 +34,10 @@ namespace CalviTec.Devices.Xbee
 		private CheckBox checkBoxDigital2;
 		private CheckBox checkBoxDigital1;
 		private GroupBox groupBoxAnalog;
-		private NumericUpDown numericUpDownAnalogT1;
-		private NumericUpDown numericUpDownAnalogT4;
-		private NumericUpDown numericUpDownAnalogT3;
-		private NumericUpDown numericUpDownAnalogT2;
+		private NumericUpDown numericUpDownAnalogThreshold1;
+		private NumericUpDown numericUpDownAnalogThreshold4;
+		private NumericUpDown numericUpDownAnalogThreshold3;
+		private NumericUpDown numericUpDownAnalogThreshold2;
 		private Label label15;
 		private Label label14;
 		private NumericUpDown numericUpDownAnalog1;
@@ -93,11 +93,11 @@ namespace CalviTec.Devices.Xbee
 			numericAnalogs[2] = numericUpDownAnalog3;
 			numericAnalogs[3] = numericUpDownAnalog4;
 			//アナログ閾値
-			numericAnalogTs = new NumericUpDown[ANALOG_LENGTH];
-			numericAnalogTs[0] = numericUpDownAnalogT1;
-			numericAnalogTs[1] = numericUpDownAnalogT2;
-			numericAnalogTs[2] = numericUpDownAnalogT3;
-			numericAnalogTs[3] = numericUpDownAnalogT4;
+			numericAnalogThresholds = new NumericUpDown[ANALOG_LENGTH];
+			numericAnalogThresholds[0] = numericUpDownAnalogThreshold1;
+			numericAnalogThresholds[1] = numericUpDownAnalogThreshold2;
+			numericAnalogThresholds[2] = numericUpDownAnalogThreshold3;
+			numericAnalogThresholds[3] = numericUpDownAnalogThreshold4;
 			//アナログチェックボックス
 			checkBoxAnalogs = new CheckBox[ANALOG_LENGTH];
 			checkBoxAnalogs[0] = checkBoxAnalog1;
@@ -128,7 +128,7 @@ namespace CalviTec.Devices.Xbee
 			{
 				// The value, threshold and flag controls of one channel are always enabled
 				// together.
-				numericAnalogs[i].Enabled = numericAnalogTs[i].Enabled = checkBoxAnalogs[i].Enabled = device.AnalogEnables[i];
+				numericAnalogs[i].Enabled = numericAnalogThresholds[i].Enabled = checkBoxAnalogs[i].Enabled = device.AnalogEnables[i];
 				if(device.AnalogData != null &&  device.AnalogEnables[i])
 				{
 					numericAnalogs[i].Value = device.AnalogData[i];
@@ -173,7 +173,7 @@ namespace CalviTec.Devices.Xbee
 			{
 				if(numericAnalogs[i].Enabled != device.AnalogEnables[i])
 				{
-					numericAnalogs[i].Enabled = numericAnalogTs[i].Enabled = checkBoxAnalogs[i].Enabled = device.AnalogEnables[i];
+					numericAnalogs[i].Enabled = numericAnalogThresholds[i].Enabled = checkBoxAnalogs[i].Enabled = device.AnalogEnables[i];
 				}
 			}
 			for(int i=0;i<DIGITAL_LENGTH;i++)
@@ -195,7 +195,7 @@ namespace CalviTec.Devices.Xbee
 					// from the shown value: with shown 500 and threshold 50, a reading of 551 is
 					// sent but 550 is not. The shown value then becomes the new baseline, so slow
 					// drift is reported once per step over the threshold.
-					if(numericAnalogs[i].Enabled && Math.Abs(device.AnalogData[i] - (int)numericAnalogs[i].Value) > (int)numericAnalogTs[i].Value)
+					if(numericAnalogs[i].Enabled && Math.Abs(device.AnalogData[i] - (int)numericAnalogs[i].Value) > (int)numericAnalogThresholds[i].Value)
 					{
 						numericAnalogs[i].Value = device.AnalogData[i];
 						numericAnalogs[i].Update();
@@ -280,13 +280,13 @@ namespace CalviTec.Devices.Xbee
 		/// Both addresses are formatted as uppercase hex with no padding, the same way
 		/// SetAddressMode builds this panel's address, so the two strings are comparable.
 		/// </summary>
-		public bool CheckAddress(long serialNumer,short networkAddress)
+		public bool CheckAddress(long serialNumber,short networkAddress)
 		{
 			string address = "";
 			switch(addressMode)
 			{
 				case ControlPanel.AddressModes.SerialNumber:
-					address = serialNumer.ToString("X");
+					address = serialNumber.ToString("X");
 					break;
 				case ControlPanel.AddressModes.NetworkAddress:
 					address = networkAddress.ToString("X");
@@ -374,9 +374,9 @@ namespace CalviTec.Devices.Xbee
 			try
 			{
 				writer = new StreamWriter(path,false);
-				for(int i=0;i<numericAnalogTs.Length;i++)
+				for(int i=0;i<numericAnalogThresholds.Length;i++)
 				{
-					writer.Write("{0}\t",numericAnalogTs[i].Value);
+					writer.Write("{0}\t",numericAnalogThresholds[i].Value);
 				}
 				writer.WriteLine();
 			}
@@ -415,9 +415,9 @@ namespace CalviTec.Devices.Xbee
 					// threshold; a shorter line or a missing value throws, the generic catch
 					// reports it, and the thresholds already set are kept.
 					datas = data.Split("\t".ToCharArray());
-					for(int i=0;i<numericAnalogTs.Length;i++)
+					for(int i=0;i<numericAnalogThresholds.Length;i++)
 					{
-						numericAnalogTs[i].Value = Int32.Parse(datas[i]);
+						numericAnalogThresholds[i].Value = Int32.Parse(datas[i]);
 					}
 				}
 			}
@@ -470,10 +470,10 @@ namespace CalviTec.Devices.Xbee
 			this.checkBoxDigital2 = new System.Windows.Forms.CheckBox();
 			this.checkBoxDigital1 = new System.Windows.Forms.CheckBox();
 			this.groupBoxAnalog = new System.Windows.Forms.GroupBox();
-			this.numericUpDownAnalogT1 = new System.Windows.Forms.NumericUpDown();
-			this.numericUpDownAnalogT4 = new System.Windows.Forms.NumericUpDown();
-			this.numericUpDownAnalogT3 = new System.Windows.Forms.NumericUpDown();
-			this.numericUpDownAnalogT2 = new System.Windows.Forms.NumericUpDown();
+			this.numericUpDownAnalogThreshold1 = new System.Windows.Forms.NumericUpDown();
+			this.numericUpDownAnalogThreshold4 = new System.Windows.Forms.NumericUpDown();
+			this.numericUpDownAnalogThreshold3 = new System.Windows.Forms.NumericUpDown();
+			this.numericUpDownAnalogThreshold2 = new System.Windows.Forms.NumericUpDown();
 			this.label15 = new System.Windows.Forms.Label();
 			this.label14 = new System.Windows.Forms.Label();
 			this.numericUpDownAnalog1 = new System.Windows.Forms.NumericUpDown();
@@ -490,10 +490,10 @@ namespace CalviTec.Devices.Xbee
 			this.groupBoxBase.SuspendLayout();
 			this.groupBoxDigital.SuspendLayout();
 			this.groupBoxAnalog.SuspendLayout();
-			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogT1)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogT4)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogT3)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogT2)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogThreshold1)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogThreshold4)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogThreshold3)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogThreshold2)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalog1)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalog4)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalog3)).BeginInit();
@@ -666,10 +666,10 @@ namespace CalviTec.Devices.Xbee
 			// 
 			// groupBoxAnalog
 			// 
-			this.groupBoxAnalog.Controls.Add(this.numericUpDownAnalogT1);
-			this.groupBoxAnalog.Controls.Add(this.numericUpDownAnalogT4);
-			this.groupBoxAnalog.Controls.Add(this.numericUpDownAnalogT3);
-			this.groupBoxAnalog.Controls.Add(this.numericUpDownAnalogT2);
+			this.groupBoxAnalog.Controls.Add(this.numericUpDownAnalogThreshold1);
+			this.groupBoxAnalog.Controls.Add(this.numericUpDownAnalogThreshold4);
+			this.groupBoxAnalog.Controls.Add(this.numericUpDownAnalogThreshold3);
+			this.groupBoxAnalog.Controls.Add(this.numericUpDownAnalogThreshold2);
 			this.groupBoxAnalog.Controls.Add(this.label15);
 			this.groupBoxAnalog.Controls.Add(this.label14);
 			this.groupBoxAnalog.Controls.Add(this.numericUpDownAnalog1);
@@ -687,69 +687,69 @@ namespace CalviTec.Devices.Xbee
 			this.groupBoxAnalog.TabStop = false;
 			this.groupBoxAnalog.Text = "アナログ入力";
 			// 
-			// numericUpDownAnalogT1
+			// numericUpDownAnalogThreshold1
 			// 
-			this.numericUpDownAnalogT1.Location = new System.Drawing.Point(56, 53);
-			this.numericUpDownAnalogT1.Maximum = new decimal(new int[] {
+			this.numericUpDownAnalogThreshold1.Location = new System.Drawing.Point(56, 53);
+			this.numericUpDownAnalogThreshold1.Maximum = new decimal(new int[] {
 			1024,
 			0,
 			0,
 			0});
-			this.numericUpDownAnalogT1.Name = "numericUpDownAnalogT1";
-			this.numericUpDownAnalogT1.Size = new System.Drawing.Size(40, 19);
-			this.numericUpDownAnalogT1.TabIndex = 9;
-			this.numericUpDownAnalogT1.Value = new decimal(new int[] {
+			this.numericUpDownAnalogThreshold1.Name = "numericUpDownAnalogThreshold1";
+			this.numericUpDownAnalogThreshold1.Size = new System.Drawing.Size(40, 19);
+			this.numericUpDownAnalogThreshold1.TabIndex = 9;
+			this.numericUpDownAnalogThreshold1.Value = new decimal(new int[] {
 			50,
 			0,
 			0,
 			0});
 			// 
-			// numericUpDownAnalogT4
+			// numericUpDownAnalogThreshold4
 			// 
-			this.numericUpDownAnalogT4.Location = new System.Drawing.Point(200, 53);
-			this.numericUpDownAnalogT4.Maximum = new decimal(new int[] {
+			this.numericUpDownAnalogThreshold4.Location = new System.Drawing.Point(200, 53);
+			this.numericUpDownAnalogThreshold4.Maximum = new decimal(new int[] {
 			1024,
 			0,
 			0,
 			0});
-			this.numericUpDownAnalogT4.Name = "numericUpDownAnalogT4";
-			this.numericUpDownAnalogT4.Size = new System.Drawing.Size(40, 19);
-			this.numericUpDownAnalogT4.TabIndex = 12;
-			this.numericUpDownAnalogT4.Value = new decimal(new int[] {
+			this.numericUpDownAnalogThreshold4.Name = "numericUpDownAnalogThreshold4";
+			this.numericUpDownAnalogThreshold4.Size = new System.Drawing.Size(40, 19);
+			this.numericUpDownAnalogThreshold4.TabIndex = 12;
+			this.numericUpDownAnalogThreshold4.Value = new decimal(new int[] {
 			50,
 			0,
 			0,
 			0});
 			// 
-			// numericUpDownAnalogT3
+			// numericUpDownAnalogThreshold3
 			// 
-			this.numericUpDownAnalogT3.Location = new System.Drawing.Point(152, 53);
-			this.numericUpDownAnalogT3.Maximum = new decimal(new int[] {
+			this.numericUpDownAnalogThreshold3.Location = new System.Drawing.Point(152, 53);
+			this.numericUpDownAnalogThreshold3.Maximum = new decimal(new int[] {
 			1024,
 			0,
 			0,
 			0});
-			this.numericUpDownAnalogT3.Name = "numericUpDownAnalogT3";
-			this.numericUpDownAnalogT3.Size = new System.Drawing.Size(40, 19);
-			this.numericUpDownAnalogT3.TabIndex = 11;
-			this.numericUpDownAnalogT3.Value = new decimal(new int[] {
+			this.numericUpDownAnalogThreshold3.Name = "numericUpDownAnalogThreshold3";
+			this.numericUpDownAnalogThreshold3.Size = new System.Drawing.Size(40, 19);
+			this.numericUpDownAnalogThreshold3.TabIndex = 11;
+			this.numericUpDownAnalogThreshold3.Value = new decimal(new int[] {
 			50,
 			0,
 			0,
 			0});
 			// 
-			// numericUpDownAnalogT2
+			// numericUpDownAnalogThreshold2
 			// 
-			this.numericUpDownAnalogT2.Location = new System.Drawing.Point(104, 53);
-			this.numericUpDownAnalogT2.Maximum = new decimal(new int[] {
+			this.numericUpDownAnalogThreshold2.Location = new System.Drawing.Point(104, 53);
+			this.numericUpDownAnalogThreshold2.Maximum = new decimal(new int[] {
 			1024,
 			0,
 			0,
 			0});
-			this.numericUpDownAnalogT2.Name = "numericUpDownAnalogT2";
-			this.numericUpDownAnalogT2.Size = new System.Drawing.Size(40, 19);
-			this.numericUpDownAnalogT2.TabIndex = 10;
-			this.numericUpDownAnalogT2.Value = new decimal(new int[] {
+			this.numericUpDownAnalogThreshold2.Name = "numericUpDownAnalogThreshold2";
+			this.numericUpDownAnalogThreshold2.Size = new System.Drawing.Size(40, 19);
+			this.numericUpDownAnalogThreshold2.TabIndex = 10;
+			this.numericUpDownAnalogThreshold2.Value = new decimal(new int[] {
 			50,
 			0,
 			0,
@@ -905,10 +905,10 @@ namespace CalviTec.Devices.Xbee
 			this.groupBoxDigital.ResumeLayout(false);
 			this.groupBoxDigital.PerformLayout();
 			this.groupBoxAnalog.ResumeLayout(false);
-			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogT1)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogT4)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogT3)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogT2)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogThreshold1)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogThreshold4)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogThreshold3)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalogThreshold2)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalog1)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalog4)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownAnalog3)).EndInit();

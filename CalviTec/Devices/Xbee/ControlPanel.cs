@@ -33,7 +33,7 @@ namespace CalviTec.Devices.Xbee
 		private const string STR_ERROR_DEVICETYPE = "デバイスの種類が不正です．";
 		#endregion
 
-		#region Component Designer錯成コード
+		#region Component Designer生成コード
 		private CalviTec.Devices.SerialPort.SerialPortControl serialPortControl1;
 		private System.Windows.Forms.GroupBox groupBoxSetting;
 		private System.Windows.Forms.Label label1;
@@ -244,8 +244,8 @@ namespace CalviTec.Devices.Xbee
 					}
 					// Bytes other than the 0x7E start delimiter are consumed and dropped one per
 					// event, so a stream that is out of step resynchronises at the next 0x7E.
-					byte apiMode = serialPortControl1.ReadByte();
-					if( apiMode == 0x7E ) {
+					byte startByte = serialPortControl1.ReadByte();
+					if( startByte == 0x7E ) {
 						// データ長読み込み
 						byte[] serialReadBuf = new byte[2];
 						serialPortControl1.ReadBytes( ref serialReadBuf, 0);

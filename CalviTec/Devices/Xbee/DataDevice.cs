@@ -80,12 +80,12 @@ namespace CalviTec.Devices.Xbee {
 		}
 
 		private static bool CalcCheckSum(byte[] bytes) {
-			int tmp = 0;
+			int sum = 0;
 			foreach (byte b in bytes) {
-				tmp = tmp + b;
+				sum = sum + b;
 			}
 			// Only the low byte counts, so {0x80, 0x7F} passes and {0x80, 0x80} fails.
-			if ((tmp & 0x000000FF) == 0xFF)
+			if ((sum & 0x000000FF) == 0xFF)
 				return true;
 			else
 				return false;
@@ -130,18 +130,18 @@ namespace CalviTec.Devices.Xbee {
 					// Always four slots; a disabled channel holds 0, so a zero reading and a
 					// disabled channel look alike here.
 					analogData = new short[4];
-					int tmp;
+					int offset;
 					// The digital sample word is present only when some digital line is enabled,
 					// shifting analog samples two bytes later.
 					if (digitalCount > 0)
-						tmp = 18;
+						offset = 18;
 					else
-						tmp = 16;
+						offset = 16;
 
 					for (int i = 0; i < analogData.Length; i++) {
 						if (analogEnables[i]) {
-							analogData[i] = BitConverter.ToInt16(Util.ReverseBytes(bytes, tmp, 2), 0);
-							tmp += 2;
+							analogData[i] = BitConverter.ToInt16(Util.ReverseBytes(bytes, offset, 2), 0);
+							offset += 2;
 						}
 						else
 							analogData[i] = 0;
