@@ -200,8 +200,7 @@ namespace CalviTec.Devices.Xbee
 						numericAnalogs[i].Value = device.AnalogData[i];
 						numericAnalogs[i].Update();
 						checkBoxAnalogs[i].Checked = true;
-						DataServer dataServer = new DataServer("In",address,"Analog",i,device.AnalogData[i]);
-						CreateServerEvent(dataServer);
+						CreateServerEvent(new DataServer("In",address,DataServer.Types.Analog,i,device.AnalogData[i]));
 					}
 					else
 					{
@@ -224,8 +223,7 @@ namespace CalviTec.Devices.Xbee
 					{
 						checkBoxDigitals[i].Checked = device.DigitalData[i];
 						checkBoxDigitals[i].Update();
-						DataServer dataServer = new DataServer("In",address,"Digital",i,device.DigitalData[i]);
-						CreateServerEvent(dataServer);
+						CreateServerEvent(new DataServer("In",address,DataServer.Types.Digital,i,device.DigitalData[i]));
 					}
 				}
 			}
@@ -265,8 +263,7 @@ namespace CalviTec.Devices.Xbee
 			textBoxAddress.Text = address;
 			// Clients are told of the attachment every time the address mode changes, so they
 			// learn the address now in use.
-			DataServer dataServer = new DataServer("Attach",address);
-			CreateServerEvent(dataServer);
+			CreateServerEvent(new DataServer("Attach",address));
 		}
 		
 		public void SetUpdateStateFlag(bool flag)
@@ -408,13 +405,10 @@ namespace CalviTec.Devices.Xbee
 				if(File.Exists(path))
 				{
 					reader = new StreamReader(path);
-					string data = null;
-					string[] datas = null;
-					data = reader.ReadLine();
 					// Only the first line is read. It needs at least one tab-separated field per
 					// threshold; a shorter line or a missing value throws, the generic catch
 					// reports it, and the thresholds already set are kept.
-					datas = data.Split("\t".ToCharArray());
+					string[] datas = reader.ReadLine().Split("\t".ToCharArray());
 					for(int i=0;i<numericAnalogThresholds.Length;i++)
 					{
 						numericAnalogThresholds[i].Value = Int32.Parse(datas[i]);

@@ -185,7 +185,6 @@ namespace CalviTec.Devices.Xbee
 		public ControlPanel()
 		{
 			InitializeComponent();
-			return;
 		}
 		public ControlPanel( TCPServerControl server, MessageControl message ) : base( message )
 		{
@@ -245,11 +244,11 @@ namespace CalviTec.Devices.Xbee
 					// Bytes other than the 0x7E start delimiter are consumed and dropped one per
 					// event, so a stream that is out of step resynchronises at the next 0x7E.
 					byte startByte = serialPortControl1.ReadByte();
-					if( startByte == 0x7E ) {
+					if( startByte == DataDevice.START_BYTE ) {
 						// データ長読み込み
 						byte[] serialReadBuf = new byte[2];
 						serialPortControl1.ReadBytes( ref serialReadBuf, 0);
-						// リトルエンディアンから変換
+						// ビッグエンディアンから変換
 						serialReadBuf = Util.ReverseBytes( serialReadBuf );
 						// The two length bytes arrive high byte first; after reversing, ToInt16 on
 						// a little-endian host gives the value, e.g. 0x00 0x12 reads as 18.
@@ -445,15 +444,12 @@ namespace CalviTec.Devices.Xbee
 		{
 			StreamReader sr = null;
 			string settingFile = GetSettingFile();
-			string line = "";
-			string[] values = null;
 			try {
 				if( !File.Exists( settingFile ) ) {
 					return;
 				}
 				sr = new StreamReader( settingFile );
-				line = sr.ReadLine();
-				values = line.Split( "\t".ToCharArray() );
+				string[] values = sr.ReadLine().Split( "\t".ToCharArray() );
 				// Setting these raises the change handlers, so devices registered at this point
 				// also get the loaded mode and flag; a missing file leaves the defaults.
 				comboBoxSettingAddress.SelectedIndex = int.Parse( values[0] );

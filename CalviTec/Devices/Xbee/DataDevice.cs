@@ -2,7 +2,7 @@ using System;
 
 namespace CalviTec.Devices.Xbee {
 	public class DataDevice {
-		public const byte START_BYTE = (byte)0x7E;
+		public const byte START_BYTE = 0x7E;
 
 		private long serialNumber;
 		private short networkAddress;
@@ -110,7 +110,7 @@ namespace CalviTec.Devices.Xbee {
 				// which reads little-endian on x86.
 				long serial = BitConverter.ToInt64(Util.ReverseBytes(bytes, 1, 8), 0);
 				short net = BitConverter.ToInt16(Util.ReverseBytes(bytes, 9, 2), 0);
-				//Remote command options (not support)
+				//Receive options and sample count (not supported)
 
 				bool[] digitalEnables = BytesToBool(new byte[2] { bytes[14], bytes[13] });
 				bool[] analogEnables = BytesToBool(new byte[1] { bytes[15] });

@@ -17,8 +17,7 @@ namespace CalviTec.Devices.Xbee {
 		public static byte[] ReverseBytes(byte[] bytes, int startIndex, int length) {
 			byte[] reverse = new byte[length];
 			Array.Copy(bytes, startIndex, reverse, 0, length);
-			reverse = ReverseBytes(reverse);
-			return reverse;
+			return ReverseBytes(reverse);
 		}
 	}
 }
