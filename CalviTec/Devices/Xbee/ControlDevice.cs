@@ -262,8 +262,11 @@ namespace CalviTec.Devices.Xbee
 			}
 			textBoxAddress.Text = address;
 			// Clients are told of the attachment every time the address mode changes, so they
-			// learn the address now in use.
-			CreateServerEvent(new DataServer("Attach",address));
+			// learn the address now in use; a detached panel tells them when it is attached again.
+			if(GetEnabled())
+			{
+				CreateServerEvent(new DataServer("Attach",address));
+			}
 		}
 		
 		public void SetUpdateStateFlag(bool flag)
